@@ -1,0 +1,13 @@
+namespace SilverlightApplication2 {
+    public partial class App : System.Windows.Application {
+        private bool _contentLoaded;
+
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Windows.Application.LoadComponent(this, new System.Uri("/SilverlightApplication2;component/App.xaml", System.UriKind.Relative));
+        }
+    }
+}
