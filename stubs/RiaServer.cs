@@ -69,8 +69,10 @@ namespace System.Web.Ria
 		public void ProcessRequest(HttpContext context)
 		{
 			string[] path = context.Request.PathInfo.Split('/');
-			var type = BuildManager.GetType(path[1].Replace('-', '.'), true);
+			var type = BuildManager.GetType(path[1].Replace('-', '.'), false) ?? typeof(object);
 			var query = type.GetMethod(path[2]);
+			if (!type.IsDefined(typeof(EnableClientAccessAttribute), false) || query == null && path[2] != "SubmitChanges")
+				throw new HttpException(404, "Not found");
 			var service = (DomainService)Activator.CreateInstance(type);
 			if (query == null)
 				service.Submit(new ChangeSet(from operation in XElement.Load(context.Request.InputStream).Elements()
