@@ -19,7 +19,7 @@ http {
 	}
 }
 CONF
-trap 'kill $(jobs -p); rm -r "$run"' EXIT
+trap 'kill $(jobs -p); wait; rm -r "$run"' EXIT
 fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:$((port + 1)) &
 nginx -p "$run" -c nginx.conf -g 'daemon off;' &
 wait
