@@ -84,11 +84,11 @@ namespace System.Data.Objects
 					var columns = Columns(entity.GetType());
 					string Value(PropertyInfo column) => Parameter(command, column.GetValue(entity));
 					string table = entity.GetType().GetCustomAttribute<EdmEntityTypeAttribute>().Name;
-					string key = $" WHERE {columns[0].Name} = {Value(columns[0])}";
+					string Key() => $" WHERE {columns[0].Name} = {Value(columns[0])}";
 					command.CommandText = entity.EntityState == EntityState.Added
 						? $"INSERT INTO {table} ({string.Join(", ", columns.Select(c => c.Name))}) VALUES ({string.Join(", ", columns.Select(Value))})"
-						: entity.EntityState == EntityState.Deleted ? "DELETE FROM " + table + key
-						: $"UPDATE {table} SET {string.Join(", ", columns.Where(c => entity.modified.Contains(c.Name)).Select(c => c.Name + " = " + Value(c)))}{key}";
+						: entity.EntityState == EntityState.Deleted ? "DELETE FROM " + table + Key()
+						: $"UPDATE {table} SET {string.Join(", ", columns.Where(c => entity.modified.Contains(c.Name)).Select(c => c.Name + " = " + Value(c)))}{Key()}";
 					command.Transaction = transaction;
 					if (command.ExecuteNonQuery() != 1) throw new DataException("Store update, insert, or delete statement affected an unexpected number of rows (0).");
 				}
