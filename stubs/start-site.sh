@@ -1,6 +1,6 @@
 #!/bin/bash
 # Stand-in for IIS: nginx on 127.0.0.1:$PORT (8080) before fastcgi-mono-server4, serving $SITE (the site's src folder).
-port=${PORT:-8080} site=$(realpath "${SITE:-$(dirname "$0")/../002_SilverlightApplication2Web/src}") run=$(mktemp -d)
+port=${PORT:-8080} site=$(realpath "${SITE:-$(dirname "$0")/../SilverlightApplication2.Web/src}") run=$(mktemp -d)
 [ -f "$site/App_Data/Database1.db" ] || sqlite3 "$site/App_Data/Database1.db" < "$site/App_Data/Database1.sql"
 cat > "$run/nginx.conf" <<CONF
 pid nginx.pid;

@@ -19,7 +19,7 @@ public class SiteTests
 	{
 		string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 		AppDomain.CurrentDomain.SetData("DataDirectory", folder + "/");
-		Process.Start("bash", $"-c \"sqlite3 {folder}/Database1.db < {Root}/002_SilverlightApplication2Web/src/App_Data/Database1.sql\"").WaitForExit();
+		Process.Start("bash", $"-c \"sqlite3 {folder}/Database1.db < {Root}/SilverlightApplication2.Web/src/App_Data/Database1.sql\"").WaitForExit();
 	}
 
 	private static string Rows(IQueryable<Table1> query = null) => string.Join(" ", (query ?? new DomainService1().GetTable1()).Select(t => t.ID + "=" + t.Name));
@@ -76,7 +76,7 @@ public class ApplicationTests : IClassFixture<ApplicationTests.Site>
 	{
 		public static readonly string Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), Url = "http://127.0.0.1:8090/Default.aspx";
 		public readonly string Page;
-		private readonly Process process = Process.Start(new ProcessStartInfo("bash", $"-c \"cp -r {SiteTests.Root}/002_SilverlightApplication2Web/src {Folder} && rm " +
+		private readonly Process process = Process.Start(new ProcessStartInfo("bash", $"-c \"cp -r {SiteTests.Root}/SilverlightApplication2.Web/src {Folder} && rm " +
 			$"-f {Folder}/App_Data/*.db; exec bash {SiteTests.Root}/stubs/start-site.sh\"") { UseShellExecute = false, EnvironmentVariables = { ["PORT"] = "8090", ["SITE"] = Folder } });
 
 		public Site()
